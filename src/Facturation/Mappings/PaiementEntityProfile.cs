@@ -1,0 +1,49 @@
+using GallaTor.Mapping;
+using Lordaren.LegacyV5.InterServices.Facturation.DataModels;
+using Lordaren.LegacyV5.InterServices.Facturation.Entities;
+using Lordaren.LegacyV5.InterServices.Facturation.StrongIds;
+
+namespace Lordaren.LegacyV5.InterServices.Facturation.Mappings;
+
+/// <summary>
+/// Maps a stored payment row to the payment model and back.
+/// </summary>
+public sealed class PaiementEntityProfile : MappingProfile<PaiementEntity, Paiement>
+{
+    public PaiementEntityProfile()
+      : base(ProfileMode.Bidirectional)
+    {
+    }
+
+    protected override Paiement ProcessMap(IMapper mapper, PaiementEntity src) => this.BuildDataModel<PaiementId, Paiement>(src);
+
+    /// <inheritdoc/>
+    protected override PaiementEntity ProcessMapBack(IMapper mapper, Paiement src)
+      {
+        // Zero marks a payment that has no id yet.
+        int cdPaiement = 0;
+
+        if (src.Id != null)
+    {
+          cdPaiement = src.Id.PId;
+        }
+
+// CodeFacture is dereferenced without a null check, so mapping back requires the payment to name
+// its invoice. Dates are copied with their time, unlike the invoice's calendar dates.
+return new PaiementEntity
+        {
+          IdPaiement = cdPaiement,
+          CdFacture = src.CodeFacture.FId,
+          DtPaiement = src.DtPaiement,
+          MontantPaye = src.MontantPaye,
+          CdTypePaiement = src.CdTypePaiement,
+          DtValidation = src.DtValidation,
+          CdTypeValidation = src.CdTypeValidation,
+          CdBordereau = src.CdBordereau,
+          Detail = src.Detail,
+          EstAutomatique = src.EstAutomatique,
+          Origine = src.Origine,
+          DtConstatIncidentPaiement = src.DtConstatIncidentPaiement
+        };
+    }
+}
