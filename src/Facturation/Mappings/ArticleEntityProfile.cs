@@ -13,8 +13,18 @@ public sealed class ArticleEntityProfile : MappingProfile<ArticleEntity, Article
     {
     }
 
+    /// <summary>
+    /// The invoice and price codes and the parent piece type differ from their columns in type, so
+    /// they are set here, the reverse of ProcessMapBack.
+    /// </summary>
     protected override Article ProcessMap(IMapper mapper, ArticleEntity src)
-        => BuildDataModel<ArticleId, Article>(src);
+    {
+        var result = BuildDataModel<ArticleId, Article>(src);
+        result.CodeFacture = new FactureId(src.CdFacture);
+        result.CdTarifArticle = new TarifArticleId(src.CdTarifArticle);
+        result.ParentTypePiece = TypePieceFacturationConverter.ToTypePiece(src.ParentTypePiece);
+        return result;
+    }
 
     /// <summary>
     /// An item without an identifier gets 0 as IdArticle, which is how a row that has not been

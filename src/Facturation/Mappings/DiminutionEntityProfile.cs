@@ -2,6 +2,7 @@ using GallaTor.Mapping;
 using Lordaren.LegacyV5.InterServices.Facturation.DataModels;
 using Lordaren.LegacyV5.InterServices.Facturation.Entities;
 using Lordaren.LegacyV5.InterServices.Facturation.StrongIds;
+using Lordaren.LegacyV5.InterServices.Facturation.ValueObjects;
 
 namespace Lordaren.LegacyV5.InterServices.Facturation.Mappings;
 
@@ -12,7 +13,12 @@ public sealed class DiminutionEntityProfile : MappingProfile<DiminutionEntity, D
     }
 
     protected override Diminution ProcessMap(IMapper mapper, DiminutionEntity src)
-        => BuildDataModel<DiminutionId, Diminution>(src);
+    {
+        var result = BuildDataModel<DiminutionId, Diminution>(src);
+        result.CodeFacture = new FactureId(src.CdFacture);
+        result.Total = new Montant(src.MontantHT, src.MontantTVA, src.MontantTTC);
+        return result;
+    }
 
     /// <summary>
     /// A reduction without an identifier is written with IdDiminution 0, which marks a row that has

@@ -18,12 +18,13 @@ public sealed class FactureEntityProfile : MappingProfile<FactureEntity, Facture
     }
 
     /// <summary>
-    /// Forward mapping is left entirely to BuildDataModel, keyed on FactureId; nested collections
-    /// follow whatever that builder does.
+    /// BuildDataModel, keyed on FactureId, copies the columns and maps the child lists; the piece
+    /// type, stored as a code, is read back here.
     /// </summary>
     protected override Facture ProcessMap(IMapper mapper, FactureEntity src)
     {
       Facture facture = this.BuildDataModel<FactureId, Facture>((object) src);
+      facture.TypeFacture = TypePieceFacturationConverter.ToTypePiece(src.TypeFacture);
       return facture;
     }
 

@@ -15,7 +15,12 @@ public sealed class PaiementEntityProfile : MappingProfile<PaiementEntity, Paiem
     {
     }
 
-    protected override Paiement ProcessMap(IMapper mapper, PaiementEntity src) => this.BuildDataModel<PaiementId, Paiement>(src);
+    protected override Paiement ProcessMap(IMapper mapper, PaiementEntity src)
+    {
+        var paiement = this.BuildDataModel<PaiementId, Paiement>(src);
+        paiement.CodeFacture = new FactureId(src.CdFacture);
+        return paiement;
+    }
 
     /// <inheritdoc/>
     protected override PaiementEntity ProcessMapBack(IMapper mapper, Paiement src)

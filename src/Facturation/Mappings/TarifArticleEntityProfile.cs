@@ -16,7 +16,13 @@ public sealed class TarifArticleEntityProfile : MappingProfile<TarifArticleEntit
     }
 
     /// <inheritdoc/>
-    protected override TarifArticle ProcessMap(IMapper mapper, TarifArticleEntity src) => this.BuildDataModel<TarifArticleId, TarifArticle>(src);
+    protected override TarifArticle ProcessMap(IMapper mapper, TarifArticleEntity src)
+    {
+        var tarifArticle = this.BuildDataModel<TarifArticleId, TarifArticle>(src);
+        tarifArticle.CdSecteurTVA = new SecteurTvaId(src.CdSecteurTVA);
+        tarifArticle.CodeReferenceArticle = new ReferenceArticleId(src.CdOrganisme, src.CdCategorie, src.CdReference);
+        return tarifArticle;
+    }
 
     /// <inheritdoc/>
     protected override TarifArticleEntity ProcessMapBack(IMapper mapper, TarifArticle src)

@@ -4,12 +4,8 @@ using System.Data.Common;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using GallaTor.Core.Exceptions;
 using GallaTor.Data;
 using GallaTor.Data.Repositories;
-using GallaTor.Data.SqlServer.BulkManagers;
-using GallaTor.Domain.Repositories;
-using GallaTor.Domain.ValueObjects;
 using GallaTor.Extensions;
 using Lordaren.Core.Data;
 using Lordaren.LegacyV5.InterServices.Facturation.DataModels;
@@ -43,7 +39,7 @@ public class ArticleRepository : RootUpdatableRepository<Article, ArticleId, Art
     internal string ArticleTableName => this.SqlTableName;
 
 
-    public async Task<IReadOnlyCollection<Article>> GetAllAsync(CancellationToken cancellationToken = default)
+    public override async Task<IReadOnlyCollection<Article>> GetAllAsync(CancellationToken cancellationToken = default)
     {
         string sqlRequest = $"SELECT * FROM {this.BuildDbObjectName(SECTEUR_TVA)};";
         sqlRequest+= $"SELECT * FROM {this.BuildDbObjectName(CATEGORIE_ARTICLES)};";
@@ -67,7 +63,7 @@ public class ArticleRepository : RootUpdatableRepository<Article, ArticleId, Art
         return this.BuildDataModels(reader).AsReadOnly();
     }
     
-    public async Task<Article?> GetByIdAsync(ArticleId id, CancellationToken cancellationToken = default)
+    public override async Task<Article?> GetByIdAsync(ArticleId id, CancellationToken cancellationToken = default)
     {
         // Each lookup table is narrowed to the rows reachable from this one article, so the same
         // five-grid shape as GetAllAsync can feed BuildArticles. DISTINCT keeps duplicates out of

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using GallaTor.Core.Collections.Generic;
-using GallaTor.Domain.Repositories;
 using GallaTor.Data;
 using GallaTor.Data.Repositories;
-using GallaTor.Data.SqlServer.BulkManagers;
-using GallaTor.Domain.ValueObjects;
 using GallaTor.Extensions;
 using Lordaren.Core.Data;
 using Lordaren.LegacyV5.InterServices.Facturation.DataModels;
 using Lordaren.LegacyV5.InterServices.Facturation.Entities;
-using Lordaren.LegacyV5.InterServices.Facturation.Mappers;
 using Lordaren.LegacyV5.InterServices.Facturation.StrongIds;
 using Lordaren.LegacyV5.InterServices.Facturation.ValueObjects;
 

@@ -3,23 +3,11 @@ using GallaTor.Extensions;
 using Lordaren.LegacyV5.InterServices.Facturation.DataModels;
 using Lordaren.LegacyV5.InterServices.Facturation.Entities;
 using Lordaren.LegacyV5.InterServices.Facturation.StrongIds;
-using GallaTor.Data.Queries;
-using GallaTor.Domain.Queries;
-using GallaTor.Domain.Repositories;
-using GallaTor.Data.SqlServer.Queries;
-using GallaTor.Data.SqlServer.Linq;
-using GallaTor.Domain.Queries.Filters;
-using GallaTor.Domain.Queries.Linq;
 using System.Linq.Expressions;
-using GallaTor.Domain.DataModels;
-using GallaTor.Domain.Linq;
-using GallaTor.Domain;
-using GallaTor.Domain.Tasks;
-using GallaTor.Identifiers;
-using GallaTor.Session;
 using Dapper;
 using System.Linq;
 using GallaTor.Data.Repositories;
+using Lordaren.Core.Data;
 
 namespace Lordaren.LegacyV5.InterServices.Facturation.Repositories;
 
@@ -36,6 +24,15 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 	private readonly IPaiementRepository _paiementRepository;
 	private readonly IDiminutionRepository _diminutionRepository;
 	private readonly string _articleTableName;
+
+	public FactureRepository(IRepositoryServicesAggregate services, ArticleRepository articleRepository, IPaiementRepository paiementRepository, IDiminutionRepository diminutionRepository)
+		: base(services, LordarenDatabases.InterServicesOld, "dbo.FAC_FACTURE")
+	{
+		_articleRepository = articleRepository;
+		_paiementRepository = paiementRepository;
+		_diminutionRepository = diminutionRepository;
+		_articleTableName = articleRepository.ArticleTableName;
+	}
 
 	/// <summary>
 	/// Loads every table in full and joins them in memory through BuildFactures.
@@ -201,13 +198,47 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 	}
 
 	/// <summary>
-	/// Opens and commits an empty transaction, so it returns true without writing anything.
+	/// Writes the invoice row, then its lines, payments and reductions through their repositories;
+	/// the first failure rolls back and returns false.
 	/// </summary>
 	public async Task<bool> UpdateAsync(Facture dataModel, CancellationToken cancellationToken = default)
 	{
 		var trUid = BeginTransaction();
 		try
 		{
+			if (!await InternalUpdateAsync(dataModel, cancellationToken))
+			{
+				RollbackTransaction(trUid);
+				return false;
+			}
+
+			foreach (var article in dataModel.Articles)
+			{
+				if (!await _articleRepository.UpdateAsync(article, cancellationToken))
+				{
+					RollbackTransaction(trUid);
+					return false;
+				}
+			}
+
+			foreach (var paiement in dataModel.Paiements)
+			{
+				if (!await _paiementRepository.UpdateAsync(paiement, cancellationToken))
+				{
+					RollbackTransaction(trUid);
+					return false;
+				}
+			}
+
+			foreach (var diminution in dataModel.Diminutions)
+			{
+				if (!await _diminutionRepository.UpdateAsync(diminution, cancellationToken))
+				{
+					RollbackTransaction(trUid);
+					return false;
+				}
+			}
+
 			CommitTransaction(trUid);
 
 			return true;
@@ -222,8 +253,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 
 	public async Task<Facture?> UpdateGetDataModelAsync(Facture dataModel, CancellationToken cancellationToken = default)
 	{
-		// Returns the stored state reread by Id, which is the unchanged row since UpdateAsync
-		// writes nothing.
+		// Returns null when the update fails, else the stored state reread by Id.
 		return (await UpdateAsync(dataModel, cancellationToken)) ? await GetByIdAsync(dataModel.Id, cancellationToken) : null;
 	}
 
@@ -394,6 +424,10 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 			if (factures.TryGetValue(article.CdFacture, out var facture))
 			{
 				facture.Articles.Add(article);
+			}
+			if (tarifArticles.TryGetValue(article.CdTarifArticle, out var tarifArticle))
+			{
+				article.TarifArticle = tarifArticle;
 			}
 		}
 		var paiements = reader.Read<PaiementEntity>().ToList();

@@ -31,7 +31,7 @@ public class TarifArticleRepository : RootUpdatableRepository<TarifArticle, Tari
 
     internal string TarifArticleTableName => SqlTableName;
 
-    public async Task<IReadOnlyCollection<TarifArticle>> GetAllAsync(CancellationToken cancellationToken = default)
+    public override async Task<IReadOnlyCollection<TarifArticle>> GetAllAsync(CancellationToken cancellationToken = default)
     {
         // The three result sets must stay in this order (VAT sectors, reference items, price rows)
         // because BuildTarifArticles reads them in that sequence.
@@ -44,7 +44,7 @@ public class TarifArticleRepository : RootUpdatableRepository<TarifArticle, Tari
         return BuildDataModels(results).AsReadOnly();
     }
 
-    public async Task<TarifArticle> GetByIdAsync(TarifArticleId id, CancellationToken cancellationToken = default)
+    public override async Task<TarifArticle?> GetByIdAsync(TarifArticleId id, CancellationToken cancellationToken = default)
     {
         // DISTINCT keeps one VAT sector row per sector, so the dictionary built from it does not
         // meet a duplicate key.
