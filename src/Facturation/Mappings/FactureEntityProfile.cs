@@ -23,7 +23,7 @@ public sealed class FactureEntityProfile : MappingProfile<FactureEntity, Facture
     /// </summary>
     protected override Facture ProcessMap(IMapper mapper, FactureEntity src)
     {
-      Facture facture = this.BuildDataModel<FactureId, Facture>((object) src);
+      Facture facture = this.BuildDataModel<FactureId, Facture>(src);
       facture.TypeFacture = TypePieceFacturationConverter.ToTypePiece(src.TypeFacture);
       return facture;
     }
@@ -32,29 +32,29 @@ public sealed class FactureEntityProfile : MappingProfile<FactureEntity, Facture
     {
       // Zero stands for an invoice without an id yet, so a model built before its first save maps
       // to IdFacture 0.
-      int cdFacture = 0;
+      int idFacture = 0;
 
       if (src.Id != null)
     {
-        cdFacture = src.Id.FId;
+        idFacture = src.Id.FId;
       }
 
 // Calendar dates gain a midnight time; for example 2024-03-15 becomes 2024-03-15 00:00:00.
 // Nullable dates stay null when the model has no value.
 FactureEntity destEntity = new FactureEntity()
       {
-        IdFacture = cdFacture,
+        IdFacture = idFacture,
         Annee = src.Annee,
         NumOrdre = src.NumOrdre,
         CdOrganisme = src.CdOrganisme,
         DtCreation = src.DtCreation.ToDateTime(TimeOnly.MinValue),
         UserCreation = src.UserCreation,
         OrigineCreation = src.OrigineCreation,
-        DtMiseEnFact = src.DtMiseEnFact.HasValue ? src.DtMiseEnFact.GetValueOrDefault().ToDateTime(TimeOnly.MinValue) : new DateTime?(),
+        DtMiseEnFact = src.DtMiseEnFact?.ToDateTime(TimeOnly.MinValue),
         CdDemandeFact = src.CdDemandeFact,
-        DtLimitePaiement = src.DtLimitePaiement.HasValue ? src.DtLimitePaiement.GetValueOrDefault().ToDateTime(TimeOnly.MinValue) : new DateTime?(),
+        DtLimitePaiement = src.DtLimitePaiement?.ToDateTime(TimeOnly.MinValue),
         Annule = src.Annule,
-        DtAnnulation = src.DtAnnulation.HasValue ? src.DtAnnulation.GetValueOrDefault().ToDateTime(TimeOnly.MinValue) : new DateTime?(),
+        DtAnnulation = src.DtAnnulation?.ToDateTime(TimeOnly.MinValue),
         MotifAnnulation = src.MotifAnnulation,
         UserAnnulation = src.UserAnnulation,
         SectCL = src.SectCL,
@@ -82,8 +82,8 @@ FactureEntity destEntity = new FactureEntity()
         ResteAPayer = src.ResteAPayer,
         NbArticles = src.NbArticles,
         NbPaiements = src.NbPaiements,
-        DerniereDatePaiement = src.DerniereDatePaiement.HasValue ? src.DerniereDatePaiement.GetValueOrDefault().ToDateTime(TimeOnly.MinValue) : new DateTime?(),
-        DtRealisationPrestation = src.DtRealisationPrestation.HasValue ? src.DtRealisationPrestation.GetValueOrDefault().ToDateTime(TimeOnly.MinValue) : new DateTime?(),
+        DerniereDatePaiement = src.DerniereDatePaiement?.ToDateTime(TimeOnly.MinValue),
+        DtRealisationPrestation = src.DtRealisationPrestation?.ToDateTime(TimeOnly.MinValue),
         NumDetenteur = src.NumDetenteur,
         CdBordereauATM = src.CdBordereauATM,
         CdMuseTitre = src.CdMuseTitre,

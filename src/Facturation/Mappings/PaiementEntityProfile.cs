@@ -26,18 +26,18 @@ public sealed class PaiementEntityProfile : MappingProfile<PaiementEntity, Paiem
     protected override PaiementEntity ProcessMapBack(IMapper mapper, Paiement src)
       {
         // Zero marks a payment that has no id yet.
-        int cdPaiement = 0;
+        int idPaiement = 0;
 
         if (src.Id != null)
     {
-          cdPaiement = src.Id.PId;
+          idPaiement = src.Id.PId;
         }
 
 // CodeFacture is dereferenced without a null check, so mapping back requires the payment to name
 // its invoice. Dates are copied with their time, unlike the invoice's calendar dates.
 return new PaiementEntity
         {
-          IdPaiement = cdPaiement,
+          IdPaiement = idPaiement,
           CdFacture = src.CodeFacture.FId,
           DtPaiement = src.DtPaiement,
           MontantPaye = src.MontantPaye,
