@@ -3,7 +3,6 @@ using GallaTor.Extensions;
 using Lordaren.LegacyV5.InterServices.Facturation.DataModels;
 using Lordaren.LegacyV5.InterServices.Facturation.Entities;
 using Lordaren.LegacyV5.InterServices.Facturation.StrongIds;
-using System.Linq.Expressions;
 using Dapper;
 using System.Linq;
 using GallaTor.Data.Repositories;
@@ -13,12 +12,12 @@ namespace Lordaren.LegacyV5.InterServices.Facturation.Repositories;
 
 public class FactureRepository : RootUpdatableRepository<Facture, FactureId, FactureEntity, FactureEntityKey>, IFactureRepository
 {
-	private const string SECTEUR_TVA = $"dbo.FAC_SECTEUR_TVA";
-	private const string TARIF_ARTICLES = $"dbo.FAC_TARIF_ARTICLE";
-	private const string PAIEMENTS = $"dbo.FAC_PAIEMENT";
-	private const string DIMINUTIONS = $"dbo.FAC_DIMINUTION";
-	private const string REFERENCE_ARTICLES = $"dbo.FAC_REFERENCE_ARTICLE";
-	private const string CATEGORIE_ARTICLES = $"dbo.FAC_CATEGORIE_ARTICLE";
+	private const string SECTEUR_TVA = "dbo.FAC_SECTEUR_TVA";
+	private const string TARIF_ARTICLES = "dbo.FAC_TARIF_ARTICLE";
+	private const string PAIEMENTS = "dbo.FAC_PAIEMENT";
+	private const string DIMINUTIONS = "dbo.FAC_DIMINUTION";
+	private const string REFERENCE_ARTICLES = "dbo.FAC_REFERENCE_ARTICLE";
+	private const string CATEGORIE_ARTICLES = "dbo.FAC_CATEGORIE_ARTICLE";
 
 	private readonly IArticleRepository _articleRepository;
 	private readonly IPaiementRepository _paiementRepository;
@@ -104,8 +103,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 				return null;
 			}
 
-			var articles = entity.Articles;
-			foreach (var article in articles)
+			foreach (var article in entity.Articles)
 			{
 				// Overwrites whatever CdFacture the mapped child carried with the newly generated
 				// key.
@@ -118,8 +116,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 				}
 			}
 
-			var paiements = entity.Paiements;
-			foreach (var paiement in paiements)
+			foreach (var paiement in entity.Paiements)
 			{
 				paiement.CdFacture = insertedFactureId.FId;
 				var paiementModel = Mapper.Map<Paiement>(paiement);
@@ -130,8 +127,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 				}
 			}
 
-			var diminutions = entity.Diminutions;
-			foreach (var diminution in diminutions)
+			foreach (var diminution in entity.Diminutions)
 			{
 				diminution.CdFacture = insertedFactureId.FId;
 				var diminutionModel = Mapper.Map<Diminution>(diminution);
@@ -301,8 +297,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 		{
 			// Children are deleted before the invoice row so no article, payment or reduction is
 			// left pointing at a removed invoice.
-			var articles = dataModel.Articles;
-			foreach (var article in articles)
+			foreach (var article in dataModel.Articles)
 			{
 				if (!await _articleRepository.DeleteAsync(article.Id, cancellationToken))
 				{
@@ -311,8 +306,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 				}
 			}
 
-			var paiements = dataModel.Paiements;
-			foreach (var paiement in paiements)
+			foreach (var paiement in dataModel.Paiements)
 			{
 				if (!await _paiementRepository.DeleteAsync(paiement.Id, cancellationToken))
 				{
@@ -321,8 +315,7 @@ public class FactureRepository : RootUpdatableRepository<Facture, FactureId, Fac
 				}
 			}
 
-			var diminutions = dataModel.Diminutions;
-			foreach (var diminution in diminutions)
+			foreach (var diminution in dataModel.Diminutions)
 			{
 				if (!await _diminutionRepository.DeleteAsync(diminution.Id, cancellationToken))
 				{
